@@ -346,7 +346,7 @@ public class BulletManager : MonoBehaviour
     }
 
     // 포물선 궤도로 발사하는 함수
-    public void Shoot(Transform bullet, Vector3 startPos, Vector3 endPos, float g, float max_height, Action onComplete)
+    public void Shoot(Transform bullet, Vector3 startPos, Vector3 endPos, float g, float max_height, Action onComplete = null)
     {
         this.start_pos = startPos;
         this.end_pos = endPos;

@@ -491,6 +491,7 @@ public class Character : MonoBehaviour
             return;
         }
         Hp -= damage;
+        HitHp(damage);
         SetHp();
         // !IsDie lets the death UI and the ad run only once, even if more hits arrive.
         if (Hp <= 0 && !IsDie)

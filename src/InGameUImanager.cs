@@ -69,6 +69,7 @@ public class InGameUImanager : MonoBehaviour
             int random = Random.Range(1, 13);
             SkillCell[i].GetComponent<CellSkill>().idx = random;
             SkillCell[i].GetComponent<Image>().sprite = MNRes.Instance.SkillSprite[random - 1];
+            SkillCell[i].GetComponent<CellSkill>()._skillname.text = Skillname11(random);
         }
     }
 

@@ -10,7 +10,7 @@ public class SoundManager : MonoSingleton<SoundManager>
     public List<AudioSource> Bgm_Audio = new List<AudioSource>() ;
     public List<AudioSource> Eff_Audio = new List<AudioSource>() ;
 
-    public void PlayBGSound(string name, bool loop)
+    public void PlayBGSound(string name, bool loop = true)
     {
         for(int i = 0 ; i < Bgm_Audio.Count ; i++ )
         {
@@ -69,7 +69,7 @@ public class SoundManager : MonoSingleton<SoundManager>
     /// Both branches do the same thing. A playing effect breaks out of the loop instead of
     /// restarting, so a one-shot effect cannot overlap itself.
     /// </summary>
-    public void PlayEffectSound(string name, bool loop)
+    public void PlayEffectSound(string name, bool loop = false)
     {
         for(int i = 0 ; i < Eff_Audio.Count ; i++ )
         {

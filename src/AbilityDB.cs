@@ -1,0 +1,6 @@
+public class AbilityDB
+{
+    [PrimaryKey]
+    public int Idx { get; set; }
+    public int Count { get; set; }
+}

@@ -1,0 +1,16 @@
+/// <summary>
+/// The open game database, and the coins and ad flag the lobby loads from it.
+/// </summary>
+public class Global
+{
+    public static DataService json = Open();
+    public static int COIN;
+    public static int AdOn;
+
+    static DataService Open()
+    {
+        DataService data = new DataService("GameData.db");
+        data.CreateTableStage();
+        return data;
+    }
+}

@@ -1,0 +1,6 @@
+public enum eBulletType
+{
+    Base,
+    Bounce,
+    EnemyBounce,
+}

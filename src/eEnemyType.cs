@@ -1,0 +1,6 @@
+public enum eEnemyType
+{
+    Normal,
+    Fly,
+    Division,
+}

@@ -1,0 +1,5 @@
+public enum eObjType
+{
+    Player,
+    Enemy,
+}
