@@ -101,10 +101,10 @@ public static class Scenes
         scroll._txtRound = new Text[0];
         ui.ChContent = scroll.panel;
         ui._btnPlay = Btn("Play", map, ui.OnClickMap);
-        GameObject cell = UnityPlayer.Prefab(new GameObject("MapCell", typeof(RectTransform), typeof(Image), typeof(MapIdx)));
+        GameObject cell = new GameObject("MapCell", typeof(RectTransform), typeof(Image), typeof(MapIdx));
         cell.GetComponent<MapIdx>().txt_map = Label("MapName", cell.transform);
         cell.GetComponent<MapIdx>().txtround = Label("MapRound", cell.transform);
-        ui.MapCell = cell;
+        ui.MapCell = UnityPlayer.Prefab(cell);
 
         string[] names = { "Attack", "Critical", "Exp", "MaxHp", "CtrDamage", "FirstGet" };
         ui._getAbility = names.Select(n => Ui(n, canvas)).ToList();
@@ -241,7 +241,7 @@ public static class Scenes
         gift.GetComponent<BoxCollider>().center = new Vector3(0, 0.75f, 0);
         Serialize(gift.GetComponent<PresentManager>(), "_goFly", Obj("Fly", gift.transform));
         Serialize(gift.GetComponent<PresentManager>(), "_goShadow", Obj("Shadow", gift.transform));
-        pool.GiftObjectToPool = gift;
+        pool.GiftObjectToPool = UnityPlayer.Prefab(gift);
 
         GameObject ice = Prefab("IceBomb", 1f, typeof(SphereCollider), typeof(IceBomb));
         ice.GetComponent<SphereCollider>().isTrigger = true;

@@ -484,9 +484,8 @@ public class Character : MonoBehaviour
 
     public void Hit(int damage)
     {
-        // This guard needs both an active shield and IsDie, so a shield alone does not block
-        // damage.
-        if (ShieldObj != null && ShieldObj.activeSelf && IsDie)
+        // An active shield blocks the hit, and a dead hero takes no more.
+        if (ShieldObj != null && ShieldObj.activeSelf || IsDie)
         {
             return;
         }

@@ -37,8 +37,8 @@ public class DataService
 
     public bool UseCoin(int coin)
     {
-        Global.COIN = Global.COIN + coin;
-        SaveCoin(Global.COIN);
+        Global.COIN = Global.COIN - coin;
+        SaveCoin(0);
 
         return true;
     }

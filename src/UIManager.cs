@@ -208,15 +208,15 @@ public class UIManager : MonoBehaviour {
 
     #region Ability Set
     /// <summary>
-    /// Coins are spent before the busy-flag check, so a click during the reveal tween still charges
-    /// the price without granting an upgrade.
+    /// The busy flag is checked before coins are spent, so a click during the reveal tween neither
+    /// charges nor grants.
     /// </summary>
     public void OnBtnAbility()
     {
         MonoSingleton<SoundManager>.Instance.PlayEffectSound("Btn");
-        if (Global.json.UseCoin(UseAbilityprice) == true)
+        if (IsAbiliClickOn == false)
         {
-            if (IsAbiliClickOn == false)
+            if (Global.json.UseCoin(UseAbilityprice) == true)
             {
                 IsAbiliClickOn = true;
                 GetAbility();
