@@ -92,13 +92,11 @@ namespace UnityEngine
     {
         public bool isDone { get; private set; }
         public byte[] bytes { get; private set; }
-        public string error { get; private set; }
 
         public WWW(string url)
         {
             string path = url.StartsWith("jar:file://") ? url.Substring(11).Replace("!/assets/", "/StreamingAssets/") : url.Replace("file://", "");
-            try { bytes = File.ReadAllBytes(path); }
-            catch (IOException e) { error = e.Message; bytes = new byte[0]; }
+            bytes = File.ReadAllBytes(path);
             isDone = true;
         }
     }

@@ -34,7 +34,7 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return o != null; }
         public override bool Equals(object o) { return ReferenceEquals(this, o); }
         public override int GetHashCode() { return id; }
-        public override string ToString() { return name + " (" + GetType().Name + ")"; }
+        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         public static T Instantiate<T>(T original) where T : Object
         {
