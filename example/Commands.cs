@@ -85,7 +85,7 @@ public static class Commands
                 screen += "playing: " + go.name + "\n";
             if (new[] { "Player", "Enemy", "gift" }.Contains(go.tag))
                 screen += go.tag + " " + go.name + " at " + go.transform.position + "\n";
-            else if (go.name.EndsWith("(Clone)") && !(go.transform is RectTransform))
+            else if (go.name.EndsWith("(Clone)") && !(go.transform is RectTransform) && go.GetComponent<Rigidbody>() == null)
                 screen += "effect " + go.name + " at " + go.transform.position + "\n";
         }
         return screen;

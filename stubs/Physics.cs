@@ -117,7 +117,8 @@ namespace UnityEngine
 
     public static class Physics
     {
-        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        // A pair whose trigger state changes while it overlaps makes a new contact, as in Unity.
+        static HashSet<(Collider, Collider, bool)> touching = new HashSet<(Collider, Collider, bool)>();
 
         static Collider[] Active()
         {
@@ -155,7 +156,7 @@ namespace UnityEngine
             foreach (Rigidbody body in UnityPlayer.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToArray())
                 body.transform.position += body.velocity * Time.deltaTime;
             Collider[] colliders = Active();
-            var now = new HashSet<(Collider, Collider)>();
+            var now = new HashSet<(Collider, Collider, bool)>();
             for (int i = 0; i < colliders.Length; i++)
                 for (int j = i + 1; j < colliders.Length; j++)
                 {
@@ -163,8 +164,9 @@ namespace UnityEngine
                     Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
                     if ((ra == null && rb == null) || ra == rb || !Overlap(a, b))
                         continue;
-                    now.Add((a, b));
-                    if (!touching.Contains((a, b)) && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy)
+                    var pair = (a, b, a.isTrigger || b.isTrigger);
+                    now.Add(pair);
+                    if (!touching.Contains(pair) && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy)
                         Enter(a, b);
                 }
             touching = now;
