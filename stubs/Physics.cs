@@ -20,7 +20,6 @@ namespace UnityEngine
         public Vector3 center;
         internal Vector3 worldCenter { get { return transform.position + center; } }
         internal abstract Vector3 Closest(Vector3 p);
-        internal abstract float Reach { get; }
         internal abstract bool Ray(Vector3 origin, Vector3 dir, out float distance);
 
         internal Rigidbody attachedRigidbody
@@ -38,7 +37,6 @@ namespace UnityEngine
     public class SphereCollider : Collider
     {
         public float radius = 0.5f;
-        internal override float Reach { get { return radius; } }
         internal override Vector3 Closest(Vector3 p)
         {
             Vector3 d = p - worldCenter;
@@ -57,7 +55,6 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 size = Vector3.one;
-        internal override float Reach { get { return 0f; } }
         Vector3 min { get { return worldCenter - size / 2f; } }
         Vector3 max { get { return worldCenter + size / 2f; } }
         internal override Vector3 Closest(Vector3 p) { return Vector3.Max(min, Vector3.Min(max, p)); }
@@ -129,8 +126,9 @@ namespace UnityEngine
         {
             if (a is BoxCollider boxA && b is BoxCollider boxB)
                 return Boxes(boxA, boxB);
-            Collider sphere = a is SphereCollider ? a : b, other = sphere == (object)a ? b : a;
-            return Vector3.Distance(other.Closest(sphere.worldCenter), sphere.worldCenter) <= sphere.Reach;
+            var sphere = (SphereCollider)(a is SphereCollider ? a : b);
+            Collider other = sphere == (object)a ? b : a;
+            return Vector3.Distance(other.Closest(sphere.worldCenter), sphere.worldCenter) <= sphere.radius;
         }
 
         static bool Boxes(BoxCollider a, BoxCollider b)

@@ -70,10 +70,7 @@ namespace UnityEngine
             loading = true;
             try { Scenes[name](); }
             finally { loading = false; }
-            foreach (GameObject go in objects.ToArray())
-                if (go.activeInHierarchy)
-                    foreach (Component c in go.components.ToArray())
-                        Wake(c);
+            Wake(objects.ToArray());
         }
 
         public static void Frame()
@@ -129,6 +126,14 @@ namespace UnityEngine
             foreach (Behaviour b in Behaviours())
                 if (Live(b) && b.started)
                     Send(b, method);
+        }
+
+        static void Wake(GameObject[] gameObjects)
+        {
+            foreach (GameObject go in gameObjects)
+                if (go.activeInHierarchy)
+                    foreach (Component c in go.components.ToArray())
+                        Wake(c);
         }
 
         internal static void Wake(Component c)
@@ -221,9 +226,7 @@ namespace UnityEngine
             copy.transform.position = position;
             copy.transform.rotation = rotation;
             if (copy.activeInHierarchy && !loading)
-                foreach (GameObject g in copy.Tree().Where(g => g.activeInHierarchy).ToArray())
-                    foreach (Component c in g.components.ToArray())
-                        Wake(c);
+                Wake(copy.Tree().ToArray());
             return copy;
         }
 

@@ -104,11 +104,12 @@ public class LobbyTests
         Game.Start(Rich);
         Assert.True(File.Exists(Path.Combine(Game.SaveDir, "GameData.db")));
         Game.Do("press Ability", "wait 0.4", "press Upgrade", "wait 1");
-        string levels = string.Join(",", new[] { "AttackLv", "CriticalLv", "ExpLv", "MaxHpLv", "CtrDamageLv", "FirstGetLv" }.Select(Game.Text));
+        string[] names = { "AttackLv", "CriticalLv", "ExpLv", "MaxHpLv", "CtrDamageLv", "FirstGetLv" };
+        string levels = string.Join(",", names.Select(Game.Text));
         Game.Restart();
         Assert.Equal("300", Game.Text("Coin"));
         Assert.Equal("400", Game.Text("Price"));
-        Assert.Equal(levels, string.Join(",", new[] { "AttackLv", "CriticalLv", "ExpLv", "MaxHpLv", "CtrDamageLv", "FirstGetLv" }.Select(Game.Text)));
+        Assert.Equal(levels, string.Join(",", names.Select(Game.Text)));
     }
 
     [Fact]
