@@ -101,6 +101,11 @@ public class BulletManager : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
+        // Only player bullets hit enemies.
+        if (!isCheckPlayer())
+        {
+            return;
+        }
         // Piercing mode makes the collider a trigger, so enemies are handled here instead of
         // OnCollisionEnter.
         if (_Scch.IsThroughOn)
@@ -136,7 +141,7 @@ public class BulletManager : MonoBehaviour
     {   
        if(collision.transform.CompareTag("Wall"))
         {
-            CheckType(collision);
+            CheckType(collision, collision.collider);
         }
      
         //collision 검사
@@ -417,6 +422,10 @@ public class BulletManager : MonoBehaviour
         }
 
         // 실제 착지한 뒤에 수행할 작업을 구현
+        if (onComplete != null)
+        {
+            onComplete();
+        }
         this.onComplete();
     }
 

@@ -14,7 +14,7 @@ public class CameraShakeSimpleScript : MonoBehaviour
     {
         // Plays the Animation's default clip if one is attached; otherwise shakes in code with
         // amount 0.25 for duration 0.1.
-        if(anim != null)
+        if(anim != null && anim.clip != null)
         {
             anim.Play(anim.clip.name);
         }
@@ -26,7 +26,10 @@ public class CameraShakeSimpleScript : MonoBehaviour
 
     public void ShakeCaller (float amount, float duration)
     {
-        StartCoroutine(Shake(amount, duration));
+        if (!isRunning)
+        {
+            StartCoroutine(Shake(amount, duration));
+        }
     }
      
     private IEnumerator Shake(float amount, float duration)
@@ -43,7 +46,7 @@ public class CameraShakeSimpleScript : MonoBehaviour
             float x = Random.Range(-1f, 1f) * (amount/counter);
             float y = Random.Range(-1f, 1f) * (amount/counter);
             transform.localPosition = Vector3.Lerp(transform.localPosition, new Vector3(originalPos.x + x, originalPos.y + y, originalPos.z), 0.5f);
-            duration -= Time.deltaTime;     
+            duration -= 0.1f;     
             yield return new WaitForSeconds(0.1f);
         }
         // Restores the starting position so the camera does not drift after shaking.

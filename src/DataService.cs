@@ -37,6 +37,10 @@ public class DataService
 
     public bool UseCoin(int coin)
     {
+        if (Global.COIN < coin)
+        {
+            return false;
+        }
         Global.COIN = Global.COIN - coin;
         SaveCoin(0);
 

@@ -190,8 +190,7 @@ public class InGameUImanager : MonoBehaviour
     public void Reward()
     {
         _btnHome.interactable = false;
-        // Home stays disabled until Getreward gets a non-zero value; a zero value returns early
-        // and leaves it disabled.
+        // Home stays disabled until the ad reports back through Getreward.
         AdmobManager.ShowReward(Getreward);
     }
 
@@ -199,6 +198,7 @@ public class InGameUImanager : MonoBehaviour
     {
         if (value == 0f)
         {
+            _btnHome.interactable = true;
             return;
         }
         // Doubles the whole run's coins; the reward button is then disabled, so this can happen

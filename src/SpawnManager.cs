@@ -78,13 +78,12 @@ public class SpawnManager : MonoBehaviour
     {
         GetPosData.Clear();
         respawnList.Clear();
-        // Copies the spawn points so that each one can be used only once per round.
+        // Copies the spawn points so that each one is used once before any is used again.
         for(int s=0; s<GameManager.Instance.EnemySpawnPos.Count; s++)
             {
                 respawnList.Add(GameManager.Instance.EnemySpawnPos[s]);
             }
-        // Each enemy needs its own spawn point, so a round with more enemies than EnemySpawnPos
-        // makes Random.Range return 0 on an empty list, and indexing it throws.
+        // Each enemy takes its own spawn point until all are taken; then Respawn uses them again.
         for(int i=0; i<RoundData.Count ; i++)
         {
             GameObject obj = ObjectPoolManager.Instance.SpawnPool(new  Vector3(0,0,0));
@@ -124,6 +123,10 @@ public class SpawnManager : MonoBehaviour
     public Vector3 Respawn()
     {
         RanSpawn = 0;
+        if (respawnList.Count == 0)
+        {
+            respawnList.AddRange(GameManager.Instance.EnemySpawnPos);
+        }
         RanSpawn = Random.Range(0,respawnList.Count);
 
         // Records the chosen point so that SpawnEnemy can later put enemy i at the same spot as

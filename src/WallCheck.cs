@@ -3,7 +3,7 @@ using UnityEngine;
 public class WallCheck : MonoBehaviour
 {
     void OnCollisionEnter(Collision other) {
-        Vector3 direction = new Vector3(0, 0, 0);
+        Vector3 direction = other.gameObject.GetComponent<Rigidbody>().velocity;
         direction = direction.normalized;            
         
         // Only the first contact's normal is used as the wall's facing.

@@ -78,6 +78,7 @@ public class BattleTests
             Assert.Equal(names[Game.Find("Skill" + i).GetComponent<CellSkill>().idx - 1], Game.Text("SkillName" + i));
         Game.Do("wait 0.5");
         Assert.Equal(Vector3.one, Game.Find("SkillCells").transform.localScale);
+        GameManager.Instance.EnemySpawnPos.RemoveRange(1, 3);
         Game.Do("press Skill1");
         Assert.Null(Game.Find("SkillSelect"));
         Assert.Equal(2, GameManager.Instance.Round);
@@ -141,6 +142,10 @@ public class BattleTests
     {
         Battle.Enter(saved: db => db.SaveCoin(100));
         Battle.Die();
+        Game.Find("Home").GetComponent<Button>().interactable = false;
+        InGameUImanager.Instance.Getreward(0f);
+        Assert.True(Game.Find("Home").GetComponent<Button>().interactable);
+        Assert.Equal("10", Game.Text("ResultCoin"));
         Game.Do("press Reward");
         Assert.Equal("20", Game.Text("ResultCoin"));
         Assert.Equal(120, Global.json.LoadCoin());
@@ -168,10 +173,15 @@ public class BattleTests
     {
         Battle.Enter(false);
         Vector3 start = Camera.main.transform.position;
-        Game.Do("send Camera ShakeCamera", "wait 0.1");
+        Game.Do("send Camera ShakeCamera", "wait 0.02");
         Assert.NotEqual(start, Camera.main.transform.position);
-        Game.Do("wait 0.5");
+        Game.Do("send Camera ShakeCamera", "wait 0.2");
         Assert.Equal(start, Camera.main.transform.position);
+
+        GameObject clipless = new GameObject("Clipless", typeof(Animation), typeof(CameraShakeSimpleScript));
+        Game.Do("wait 0.02");
+        clipless.GetComponent<CameraShakeSimpleScript>().ShakeCamera();
+        Assert.NotEqual(Vector3.zero, clipless.transform.position);
     }
 
     [Fact]

@@ -84,17 +84,20 @@ public class LobbyTests
         Assert.Equal(6, Levels());
         Assert.Equal("400", Game.Text("Price"));
         Assert.Equal(2, Global.json.GetUseAbility());
+        Game.Do("wait 1", "press Upgrade");
+        Assert.Equal(300, Global.json.LoadCoin());
+        Assert.Equal(6, Levels());
     }
 
     [Fact]
     public void SecondTapDuringTheRevealChargesNothing()
     {
-        Game.Start(Rich);
+        Game.Start(db => { Rich(db); db.SaveCoin(1000); });
         Game.Do("press Ability", "wait 0.4", "press Upgrade", "wait 0.1", "press Upgrade");
-        Assert.Equal(300, Global.json.LoadCoin());
+        Assert.Equal(800, Global.json.LoadCoin());
         Assert.Equal(6, Levels());
         Game.Do("wait 0.5", "press Upgrade");
-        Assert.Equal(-100, Global.json.LoadCoin());
+        Assert.Equal(400, Global.json.LoadCoin());
         Assert.Equal(7, Levels());
     }
 

@@ -103,6 +103,19 @@ public class RuleTests
         Assert.True(arrow.gameObject.activeSelf);
         arrow.BounceType(wall);
         Assert.False(arrow.gameObject.activeSelf);
+
+        Hero.IsBounceOn = false;
+        Battle.Enemy(new Vector3(5, 0, 0));
+        BulletManager ricochet = Battle.Arrow(new Vector3(0, 0.5f, 15), new Vector3(0, 0, 50));
+        ricochet.type = eBulletType.EnemyBounce;
+        Game.Do("wait 0.2");
+        Assert.True(ricochet.rb.velocity.z < -40f);
+
+        GameObject body = new GameObject("Body", typeof(Rigidbody), typeof(SphereCollider));
+        body.transform.position = new Vector3(0, 0.5f, 18);
+        body.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 10);
+        Game.Do("wait 0.2");
+        Assert.Equal(7f, body.GetComponent<Rigidbody>().velocity.z, 3);
     }
 
     [Fact]
@@ -135,6 +148,15 @@ public class RuleTests
         Assert.Equal(900, enemy.Hp);
         Assert.Single(Battle.Active("IceBomb(Clone)"));
         Assert.Equal(enemy._MaxmoveSpeed * 0.5f, enemy._moveSpeed);
+
+        Game.Do("send Player check 0");
+        EnemyManager flyer = Battle.Enemy(new Vector3(6, 0, 0), 1);
+        flyer._moveSpeed = flyer._MaxmoveSpeed;
+        GameObject shot = ObjectPoolManager.Instance.EnemyBulletPool(Vector3.zero);
+        shot.transform.position = new Vector3(6, 0.5f, -3);
+        shot.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 8);
+        Game.Do("wait 0.5");
+        Assert.Equal(flyer._MaxmoveSpeed, flyer._moveSpeed);
     }
 
     [Fact]
@@ -182,8 +204,10 @@ public class RuleTests
         Battle.Enter(false);
         GameObject shot = ObjectPoolManager.Instance.GetPooledObject("PetBullet", 4);
         shot.SetActive(true);
-        shot.GetComponent<BulletManager>().Shoot(shot.transform, new Vector3(0, 2, 0), new Vector3(6, 0, 4), 20, 5);
+        bool landed = false;
+        shot.GetComponent<BulletManager>().Shoot(shot.transform, new Vector3(0, 2, 0), new Vector3(6, 0, 4), 20, 5, () => landed = true);
         Game.Do("wait 2");
+        Assert.True(landed);
         Assert.False(shot.activeSelf);
         Assert.True(Vector3.Distance(new Vector3(6, 0.5f, 4), Battle.Active("Paint(Clone)").Single().transform.position) < 0.3f);
     }
