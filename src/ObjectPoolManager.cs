@@ -73,7 +73,7 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = (GameObject)Instantiate(ArrowObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(ArrowObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
        ArrowPooledObjects.Add(obj);
        return obj;
    }
@@ -87,7 +87,7 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = (GameObject)Instantiate(EnemyBulletObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(EnemyBulletObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
        EnemyBulletPooledObjects.Add(obj);
        return obj;
    }
@@ -107,7 +107,7 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = (GameObject)Instantiate(EnemyArrowObjectToPool[idx],new Vector3(0,0,0),Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(EnemyArrowObjectToPool[idx],new Vector3(0,0,0),Quaternion.Euler(0, 0, 0));
        EnemyArrowPooledObjects.Add(obj);
        
        return obj;
@@ -122,7 +122,7 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = (GameObject)Instantiate(HpOjectToPool, pos, Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(HpOjectToPool, pos, Quaternion.Euler(0, 0, 0));
        HpPooledObjects.Add(obj);
        return obj;
    }
@@ -136,7 +136,7 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = (GameObject)Instantiate(PaintEffectOjectToPool, pos, Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(PaintEffectOjectToPool, pos, Quaternion.Euler(0, 0, 0));
        PaintEffectObjects.Add(obj);
        return obj;
    }
@@ -155,7 +155,7 @@ public class ObjectPoolManager : MonoBehaviour {
        }
        
        // if there's no object in pool, create new one
-       GameObject obj = (GameObject)Instantiate(objectToPool[idx],new Vector3(0,0,0),Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(objectToPool[idx],new Vector3(0,0,0),Quaternion.Euler(0, 0, 0));
        pooledObjects.Add(obj);
        
        return obj;
@@ -170,7 +170,7 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = (GameObject)Instantiate(GiftObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(GiftObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
        GiftPooledObjects.Add(obj);
        return obj;
    }
@@ -183,7 +183,7 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = (GameObject)Instantiate(SpawnObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(SpawnObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
        SpawnEffectObjects.Add(obj);
        return obj;
    }
@@ -197,7 +197,7 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = (GameObject)Instantiate(TextObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(TextObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
        TextEffectObjects.Add(obj);
        return obj;
    }
@@ -210,7 +210,7 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = (GameObject)Instantiate(CoinObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(CoinObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
        CoinObjects.Add(obj);
        return obj;
    } 
@@ -224,7 +224,7 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = (GameObject)Instantiate(FallObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(FallObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
        FallPaintObjects.Add(obj);
        return obj;
    }
@@ -237,7 +237,7 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = (GameObject)Instantiate(FallEffectObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(FallEffectObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
        FallPaintEffectObjects.Add(obj);
        return obj;
    }
@@ -257,7 +257,7 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = (GameObject)Instantiate(EnemyobjectToPool[idx],new Vector3(0,0,0),Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(EnemyobjectToPool[idx],new Vector3(0,0,0),Quaternion.Euler(0, 0, 0));
        EnemypooledObjects.Add(obj);
 
        return obj;

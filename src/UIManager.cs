@@ -100,7 +100,7 @@ public class UIManager : MonoBehaviour {
     {
         for (int i=0;i< MNRes.Instance.MapSprite.Count; i++)
         {
-            GameObject _obj = Instantiate(MapCell) as GameObject;
+            GameObject _obj = Instantiate(MapCell);
             Transform _objtr = _obj.transform;
             _objtr.SetParent(ChContent.transform);
             _objtr.localScale = new Vector3(1f, 1f, 1f);
