@@ -177,8 +177,6 @@ public class BulletManager : MonoBehaviour
     /// <param name="collisionNormal"></param>
     void Bounce(Vector3 collisionNormal)
     {
-        var speed = lastFrameVelocity.normalized;
-
         // Reflects the pre-contact direction; the magnitude is discarded and speed reapplied
         // below.
         var dir = Vector3.Reflect(lastFrameVelocity.normalized, collisionNormal.normalized);

@@ -137,8 +137,7 @@ public class Character : MonoBehaviour
     {
         // Keeps the HP slider 6 units above the hero in screen space, so sidHp must sit on a
         // screen-space canvas.
-        Vector3 temp = Camera.main.WorldToScreenPoint(transform.position + new Vector3(0, 6, 0));
-        sidHp.transform.position = temp;
+        sidHp.transform.position = Camera.main.WorldToScreenPoint(transform.position + new Vector3(0, 6, 0));
     }
 
     private void FixedUpdate()
@@ -175,8 +174,7 @@ public class Character : MonoBehaviour
                 // Y is flattened so the hero turns only around the vertical axis.
                 Vector3 direction = new Vector3(target.transform.position.x, 0f, target.transform.position.z) - new Vector3(this.transform.position.x, 0f, this.transform.position.z);
                 direction.Normalize();
-                Quaternion rotation = Quaternion.LookRotation(direction);
-                this.transform.rotation = rotation;
+                this.transform.rotation = Quaternion.LookRotation(direction);
                 CreateBullets();
             }
         }
@@ -548,8 +546,7 @@ public class Character : MonoBehaviour
         {
             StartCoroutine(InGameUImanager.Instance.CoinDrap(collision.transform.localPosition, 10));
             // Random.Range with ints excludes the top value, so a gift gives 50..79 coins.
-            int temp = Random.Range(50, 80);
-            InGameUImanager.Instance.OnGetCoin(temp);
+            InGameUImanager.Instance.OnGetCoin(Random.Range(50, 80));
             Destroy(collision.gameObject);
         }
     }

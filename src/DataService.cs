@@ -27,11 +27,10 @@ public class DataService
             Debug.Log("Database written");
         }
 
-        var dbPath = filepath;
         // With the Create flag, a missing file yields an empty database instead of an error.
-        _connection = new SQLiteConnection(dbPath, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create, false);
+        _connection = new SQLiteConnection(filepath, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create, false);
         
-        Debug.Log("Final PATH: " + dbPath);     
+        Debug.Log("Final PATH: " + filepath);     
 
     }
 

@@ -57,7 +57,6 @@ public class PetBullet : BulletBase
         // Y is zeroed so the pet turns only around the vertical axis.
         Vector3 target = new Vector3(this.target.transform.position.x, 0, this.target.transform.position.z) - new Vector3(transform.position.x, 0, transform.position.z);
         target.Normalize();
-        Quaternion rot = Quaternion.LookRotation(target);
-        transform.rotation = rot;
+        transform.rotation = Quaternion.LookRotation(target);
     }
 }

@@ -171,8 +171,7 @@ public class UIManager : MonoBehaviour {
         {
             if (_goui[i].activeSelf == true)
             {
-                int idx = i;
-                ChangeUI(idx, UiIdx-1);
+                ChangeUI(i, UiIdx-1);
             }
         }
     }
