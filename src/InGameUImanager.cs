@@ -69,13 +69,13 @@ public class InGameUImanager : MonoBehaviour
             int random = Random.Range(1, 13);
             SkillCell[i].GetComponent<CellSkill>().idx = random;
             SkillCell[i].GetComponent<Image>().sprite = MNRes.Instance.SkillSprite[random - 1];
-            SkillCell[i].GetComponent<CellSkill>()._skillname.text = Skillname11(random);
+            SkillCell[i].GetComponent<CellSkill>()._skillname.text = Skillname(random);
         }
     }
 
     private List<int> SkillCheck = new List<int>();
 
-    string Skillname11(int idx)
+    string Skillname(int idx)
     {
         switch (idx)
         {
