@@ -56,7 +56,7 @@ public class GameManager : MonoBehaviour
         }
         if (Round >= 35)
         {
-            Global.json.SaveNextRound();
+            Global.dataService.SaveNextRound();
             InGameUImanager.Instance.SetCharacterDieUI();
             return;
         }

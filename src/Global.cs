@@ -3,7 +3,7 @@
 /// </summary>
 public class Global
 {
-    public static DataService json = Open();
+    public static DataService dataService = Open();
     public static int COIN;
     public static int AdOn;
 

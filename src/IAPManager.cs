@@ -137,7 +137,7 @@ public class IAPManager : MonoSingleton<IAPManager>, IStoreListener
     {
         // Saves first, then updates the in-memory flag and hides the ad image, so the saved state
         // matches what the UI shows.
-        Global.json.SaveAd();
+        Global.dataService.SaveAd();
         Global.AdOn = 1;
         UIManager.Instance.adimg.SetActive(false);
     }

@@ -180,9 +180,9 @@ public class InGameUImanager : MonoBehaviour
         Debug.Log("coin : " + getCoin);
         _textResultCoin.text = getCoin.ToString();
         // Coins are saved here at death; a later reward saves the doubled total again.
-        Global.json.SaveCoin(getCoin);
+        Global.dataService.SaveCoin(getCoin);
         ResultUI.SetActive(true);
-        Global.json.SaveRound(GameManager.Instance.Round);
+        Global.dataService.SaveRound(GameManager.Instance.Round);
         Sequence seq = DOTween.Sequence();
         seq.Append(ResultBG.transform.DOScale(new Vector3(1, 1, 1), .5f));
     }
@@ -204,7 +204,7 @@ public class InGameUImanager : MonoBehaviour
         // Doubles the whole run's coins; the reward button is then disabled, so this can happen
         // only once per result screen.
         getCoin *= 2;
-        Global.json.SaveCoin(getCoin);
+        Global.dataService.SaveCoin(getCoin);
         _textResultCoin.text = getCoin.ToString();
         _btnReward.interactable = false;
         _txtResultRound.text = "ROUND " + GameManager.Instance.Round;

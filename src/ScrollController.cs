@@ -44,7 +44,7 @@ public class ScrollController : MonoBehaviour
     /// </summary>
     public int GetStageNum(int i)
     {
-        var stage = Global.json._connection.Table<StageDB>().Where(x => x.Idx.Equals(i)).FirstOrDefault();
+        var stage = Global.dataService._connection.Table<StageDB>().Where(x => x.Idx.Equals(i)).FirstOrDefault();
         return stage.IsClear;
     }
     // Use this for initialization
@@ -84,7 +84,7 @@ public class ScrollController : MonoBehaviour
                     UIManager.Instance._btnPlay.interactable = false;
 
                 // The round count is shown out of a fixed 35.
-                CurrentSelectObj.GetComponent<MapIdx>().txtround.text = Global.json.LoadRound(i+1).ToString() + "/35";
+                CurrentSelectObj.GetComponent<MapIdx>().txtround.text = Global.dataService.LoadRound(i+1).ToString() + "/35";
                 // Called every frame, so each frame starts a new 0.2 s scale tween for every item.
                 ScaleUp(obj[i],i);
                 if( i == 0)

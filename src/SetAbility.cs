@@ -70,12 +70,12 @@ public class SetAbility : MonoSingleton<SetAbility> {
     /// </summary>
     void GetData()
     {
-        _attackUp_Count = Global.json.GetAbility(1);
-        _criticalUp_Count = Global.json.GetAbility(2);
-        _exp_Count = Global.json.GetAbility(3);
-        _maxHp_Count = Global.json.GetAbility(4);
-        _ctriticalDamage_Count = Global.json.GetAbility(5);
-        _firstGet = Global.json.GetAbility(6);
+        _attackUp_Count = Global.dataService.GetAbility(1);
+        _criticalUp_Count = Global.dataService.GetAbility(2);
+        _exp_Count = Global.dataService.GetAbility(3);
+        _maxHp_Count = Global.dataService.GetAbility(4);
+        _ctriticalDamage_Count = Global.dataService.GetAbility(5);
+        _firstGet = Global.dataService.GetAbility(6);
     }
 
 }

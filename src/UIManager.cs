@@ -60,12 +60,12 @@ public class UIManager : MonoBehaviour {
         ScrollController.instance.init();
 
         #region Ability
-        UseAbilityCount = Global.json.GetUseAbility();
-        Global.COIN = Global.json.LoadCoin();
+        UseAbilityCount = Global.dataService.GetUseAbility();
+        Global.COIN = Global.dataService.LoadCoin();
         _txtCoin.text = Global.COIN.ToString();
         // A stored value of 1 hides the ad image; any other value leaves it as placed in the
         // scene.
-        Global.AdOn = Global.json.LoadAd();
+        Global.AdOn = Global.dataService.LoadAd();
         if (Global.AdOn == 1)
         {
             adimg.SetActive(false);
@@ -215,7 +215,7 @@ public class UIManager : MonoBehaviour {
         MonoSingleton<SoundManager>.Instance.PlayEffectSound("Btn");
         if (IsAbiliClickOn == false)
         {
-            if (Global.json.UseCoin(UseAbilityprice) == true)
+            if (Global.dataService.UseCoin(UseAbilityprice) == true)
             {
                 IsAbiliClickOn = true;
                 GetAbility();
@@ -241,7 +241,7 @@ public class UIManager : MonoBehaviour {
         // Count is raised and saved before the price is recomputed, so the next purchase costs one
         // BasicPrice more.
         UseAbilityCount++;
-        Global.json.SaveUseAbility(UseAbilityCount);
+        Global.dataService.SaveUseAbility(UseAbilityCount);
         Upgrade(fick);
         SetAbilityText();
         SetAbilityPrice();
@@ -294,27 +294,27 @@ public class UIManager : MonoBehaviour {
             //attackup _dm_up
             case 0:
                 MonoSingleton<SetAbility>.Instance._attackUp_Count++;
-                Global.json.SaveAbility(1, MonoSingleton<SetAbility>.Instance._attackUp_Count);
+                Global.dataService.SaveAbility(1, MonoSingleton<SetAbility>.Instance._attackUp_Count);
                 break;
             case 1:
                 MonoSingleton<SetAbility>.Instance._criticalUp_Count++;
-                Global.json.SaveAbility(2, MonoSingleton<SetAbility>.Instance._criticalUp_Count);
+                Global.dataService.SaveAbility(2, MonoSingleton<SetAbility>.Instance._criticalUp_Count);
                 break;
             case 2:
                 MonoSingleton<SetAbility>.Instance._exp_Count++;
-                Global.json.SaveAbility(3, MonoSingleton<SetAbility>.Instance._exp_Count);
+                Global.dataService.SaveAbility(3, MonoSingleton<SetAbility>.Instance._exp_Count);
                 break;
             case 3:
                 MonoSingleton<SetAbility>.Instance._maxHp_Count++;
-                Global.json.SaveAbility(4, MonoSingleton<SetAbility>.Instance._maxHp_Count);
+                Global.dataService.SaveAbility(4, MonoSingleton<SetAbility>.Instance._maxHp_Count);
                 break;
             case 4:
                 MonoSingleton<SetAbility>.Instance._ctriticalDamage_Count++;
-                Global.json.SaveAbility(5, MonoSingleton<SetAbility>.Instance._ctriticalDamage_Count);
+                Global.dataService.SaveAbility(5, MonoSingleton<SetAbility>.Instance._ctriticalDamage_Count);
                 break;
             case 5:
                 MonoSingleton<SetAbility>.Instance._firstGet = 1;
-                Global.json.SaveAbility(6, 1);
+                Global.dataService.SaveAbility(6, 1);
                 break;
         }
     }

@@ -132,8 +132,8 @@ public class BattleTests
         Assert.Contains("Interstitial ad shown", log);
         Assert.Equal("ROUND 1", Game.Text("ResultRound"));
         Assert.Equal("10", Game.Text("ResultCoin"));
-        Assert.Equal(110, Global.json.LoadCoin());
-        Assert.Equal(1, Global.json.LoadRound(1));
+        Assert.Equal(110, Global.dataService.LoadCoin());
+        Assert.Equal(1, Global.dataService.LoadRound(1));
         Assert.Equal("0", Game.Text("Hp"));
     }
 
@@ -148,7 +148,7 @@ public class BattleTests
         Assert.Equal("10", Game.Text("ResultCoin"));
         Game.Do("press Reward");
         Assert.Equal("20", Game.Text("ResultCoin"));
-        Assert.Equal(120, Global.json.LoadCoin());
+        Assert.Equal(120, Global.dataService.LoadCoin());
         Assert.False(Game.Find("Reward").GetComponent<Button>().interactable);
         Assert.True(Game.Find("Home").GetComponent<Button>().interactable);
         Game.Do("press Home", "wait 0.1");

@@ -24,10 +24,10 @@ public static class Game
     {
         UnityPlayer.Reset();
         Application.persistentDataPath = SaveDir;
-        Global.json = new DataService("GameData.db");
-        Global.json.CreateTableStage();
+        Global.dataService = new DataService("GameData.db");
+        Global.dataService.CreateTableStage();
         Global.COIN = 0;
-        saved?.Invoke(Global.json);
+        saved?.Invoke(Global.dataService);
         UnityEngine.Random.InitState(seed);
         UltimateJoystick.Hold("Movement", 0, 0);
         Scenes.Register();

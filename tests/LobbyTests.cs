@@ -18,7 +18,7 @@ public class LobbyTests
 
     static int Levels()
     {
-        return Enumerable.Range(1, 6).Sum(i => Global.json.GetAbility(i));
+        return Enumerable.Range(1, 6).Sum(i => Global.dataService.GetAbility(i));
     }
 
     [Fact]
@@ -80,12 +80,12 @@ public class LobbyTests
         Game.Start(Rich);
         Game.Do("press Ability", "wait 0.4", "press Upgrade");
         Assert.Equal("300", Game.Text("Coin"));
-        Assert.Equal(300, Global.json.LoadCoin());
+        Assert.Equal(300, Global.dataService.LoadCoin());
         Assert.Equal(6, Levels());
         Assert.Equal("400", Game.Text("Price"));
-        Assert.Equal(2, Global.json.GetUseAbility());
+        Assert.Equal(2, Global.dataService.GetUseAbility());
         Game.Do("wait 1", "press Upgrade");
-        Assert.Equal(300, Global.json.LoadCoin());
+        Assert.Equal(300, Global.dataService.LoadCoin());
         Assert.Equal(6, Levels());
     }
 
@@ -94,10 +94,10 @@ public class LobbyTests
     {
         Game.Start(db => { Rich(db); db.SaveCoin(1000); });
         Game.Do("press Ability", "wait 0.4", "press Upgrade", "wait 0.1", "press Upgrade");
-        Assert.Equal(800, Global.json.LoadCoin());
+        Assert.Equal(800, Global.dataService.LoadCoin());
         Assert.Equal(6, Levels());
         Game.Do("wait 0.5", "press Upgrade");
-        Assert.Equal(400, Global.json.LoadCoin());
+        Assert.Equal(400, Global.dataService.LoadCoin());
         Assert.Equal(7, Levels());
     }
 
@@ -121,7 +121,7 @@ public class LobbyTests
         Game.Start();
         Game.Do("press AdRemove");
         Assert.NotNull(Game.Find("AdBanner"));
-        Assert.Equal(0, Global.json.LoadAd());
+        Assert.Equal(0, Global.dataService.LoadAd());
 
         var forged = new Product { definition = new ProductDefinition { id = "ad_remove" }, receipt = "{\"productID\":\"ad_remove\",\"transactionID\":\"1\",\"appId\":\"other.app\"}" };
         ((IStoreListener)MonoSingleton<IAPManager>.Instance).ProcessPurchase(new PurchaseEventArgs(forged));

@@ -11,11 +11,11 @@ public class RuleTests
     {
         Game.Start();
         UIManager.StageNum = 1;
-        Global.json.SaveRound(5);
-        Global.json.SaveRound(3);
-        Assert.Equal(5, Global.json.LoadRound(1));
-        Global.json.SaveRound(7);
-        Assert.Equal(7, Global.json.LoadRound(1));
+        Global.dataService.SaveRound(5);
+        Global.dataService.SaveRound(3);
+        Assert.Equal(5, Global.dataService.LoadRound(1));
+        Global.dataService.SaveRound(7);
+        Assert.Equal(7, Global.dataService.LoadRound(1));
     }
 
     [Fact]
@@ -23,12 +23,12 @@ public class RuleTests
     {
         Game.Start();
         UIManager.StageNum = 2;
-        Global.json.SaveNextRound();
+        Global.dataService.SaveNextRound();
         Assert.Equal(1, ScrollController.instance.GetStageNum(3));
         Assert.Equal(0, ScrollController.instance.GetStageNum(2));
         UIManager.StageNum = 3;
-        Global.json.SaveNextRound();
-        Assert.Equal(3, Global.json._connection.Table<StageDB>().Count());
+        Global.dataService.SaveNextRound();
+        Assert.Equal(3, Global.dataService._connection.Table<StageDB>().Count());
     }
 
     [Fact]
