@@ -131,7 +131,7 @@ public class DataService
         return _connection.Table<StageDB>().Where(x => x.Idx == idx).FirstOrDefault().Round;
     }
 
-    public void CreateTableStage()
+    public void CreateTableUseAbility()
     {
         _connection.CreateTable<UseAbilityDB>();
 

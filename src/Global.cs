@@ -10,7 +10,7 @@ public class Global
     static DataService Open()
     {
         DataService data = new DataService("GameData.db");
-        data.CreateTableStage();
+        data.CreateTableUseAbility();
         return data;
     }
 }

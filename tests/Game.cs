@@ -25,7 +25,7 @@ public static class Game
         UnityPlayer.Reset();
         Application.persistentDataPath = SaveDir;
         Global.dataService = new DataService("GameData.db");
-        Global.dataService.CreateTableStage();
+        Global.dataService.CreateTableUseAbility();
         Global.COIN = 0;
         saved?.Invoke(Global.dataService);
         UnityEngine.Random.InitState(seed);
