@@ -42,7 +42,7 @@ public class ScrollController : MonoBehaviour
     /// Stage rows are keyed from 1, so map index i maps to Idx i+1. If no row matches,
     /// FirstOrDefault returns null and reading IsClear throws.
     /// </summary>
-    public int GetStageNum(int i)
+    public int GetStageClear(int i)
     {
         var stage = Global.dataService._connection.Table<StageDB>().Where(x => x.Idx.Equals(i)).FirstOrDefault();
         return stage.IsClear;
@@ -76,7 +76,7 @@ public class ScrollController : MonoBehaviour
 
                 // The Play button is enabled only when the stage row's IsClear equals 1. This runs
                 // every frame, so it queries the database every frame.
-                if(GetStageNum(i+1) == 1)
+                if(GetStageClear(i+1) == 1)
                 {
                     UIManager.Instance._btnPlay.interactable = true;
                 }

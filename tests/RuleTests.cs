@@ -24,8 +24,8 @@ public class RuleTests
         Game.Start();
         UIManager.StageNum = 2;
         Global.dataService.SaveNextRound();
-        Assert.Equal(1, ScrollController.instance.GetStageNum(3));
-        Assert.Equal(0, ScrollController.instance.GetStageNum(2));
+        Assert.Equal(1, ScrollController.instance.GetStageClear(3));
+        Assert.Equal(0, ScrollController.instance.GetStageClear(2));
         UIManager.StageNum = 3;
         Global.dataService.SaveNextRound();
         Assert.Equal(3, Global.dataService._connection.Table<StageDB>().Count());
