@@ -29,7 +29,7 @@ public class PetBullet : BulletBase
             {
                 bulletPos = null;
                 LookEnemy();
-                Vector3 randpos = new Vector3(0f, 2f, 0.75f);
+                Vector3 shotOffset = new Vector3(0f, 2f, 0.75f);
                 GameObject bullet = ObjectPoolManager.Instance.GetPooledObject("PetBullet", 4);
                 bullet.transform.localPosition = this.gameObject.transform.localPosition;
                 bulletPos = bullet.transform;
@@ -40,7 +40,7 @@ public class PetBullet : BulletBase
                 // spreads the burst.
                 Vector3 newpos = new Vector3(pos.x + Random.Range(-1f,1f), pos.y, pos.z + (i * 2f));
 
-                bullet.GetComponent<BulletManager>().Shoot(bulletPos, this.gameObject.transform.localPosition + randpos, newpos - randpos, 20, 5);
+                bullet.GetComponent<BulletManager>().Shoot(bulletPos, this.gameObject.transform.localPosition + shotOffset, newpos - shotOffset, 20, 5);
 
                 yield return new WaitForSeconds(0.1f);
             }
@@ -55,8 +55,8 @@ public class PetBullet : BulletBase
     public void LookEnemy()
     {
         // Y is zeroed so the pet turns only around the vertical axis.
-        Vector3 target = new Vector3(this.target.transform.position.x, 0, this.target.transform.position.z) - new Vector3(transform.position.x, 0, transform.position.z);
-        target.Normalize();
-        transform.rotation = Quaternion.LookRotation(target);
+        Vector3 direction = new Vector3(target.transform.position.x, 0, target.transform.position.z) - new Vector3(transform.position.x, 0, transform.position.z);
+        direction.Normalize();
+        transform.rotation = Quaternion.LookRotation(direction);
     }
 }
