@@ -78,7 +78,7 @@ public class ObjectPoolManager : MonoBehaviour {
        return obj;
    }
 
-   public GameObject EnemyBulletPool(Vector3 arrowPos)
+   public GameObject EnemyBulletPool(Vector3 pos)
    {
        for (int i=0; i<EnemyBulletPooledObjects.Count; i++) {
            if (!EnemyBulletPooledObjects[i].activeInHierarchy) { // find a dis-activated(not using) bullet object
@@ -87,7 +87,7 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = Instantiate(EnemyBulletObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(EnemyBulletObjectToPool, pos, Quaternion.Euler(0, 0, 0));
        EnemyBulletPooledObjects.Add(obj);
        return obj;
    }
@@ -161,7 +161,7 @@ public class ObjectPoolManager : MonoBehaviour {
        return obj;
    }
 
-   public GameObject GiftPool(Vector3 arrowPos)
+   public GameObject GiftPool(Vector3 pos)
    {
        for (int i=0; i<GiftPooledObjects.Count; i++) {
            if (!GiftPooledObjects[i].activeInHierarchy) { // find a dis-activated(not using) bullet object
@@ -170,11 +170,11 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = Instantiate(GiftObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(GiftObjectToPool, pos, Quaternion.Euler(0, 0, 0));
        GiftPooledObjects.Add(obj);
        return obj;
    }
-   public GameObject SpawnPool(Vector3 arrowPos)
+   public GameObject SpawnPool(Vector3 pos)
    {
        for (int i=0; i<SpawnEffectObjects.Count; i++) {
            if (!SpawnEffectObjects[i].activeInHierarchy) { // find a dis-activated(not using) bullet object
@@ -183,12 +183,12 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = Instantiate(SpawnObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(SpawnObjectToPool, pos, Quaternion.Euler(0, 0, 0));
        SpawnEffectObjects.Add(obj);
        return obj;
    }
 
-      public GameObject TextPool(Vector3 arrowPos)
+      public GameObject TextPool(Vector3 pos)
    {
        for (int i=0; i<TextEffectObjects.Count; i++) {
            if (!TextEffectObjects[i].activeInHierarchy) { // find a dis-activated(not using) bullet object
@@ -197,11 +197,11 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = Instantiate(TextObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(TextObjectToPool, pos, Quaternion.Euler(0, 0, 0));
        TextEffectObjects.Add(obj);
        return obj;
    }
-   public GameObject coinPool(Vector3 arrowPos)
+   public GameObject coinPool(Vector3 pos)
    {
        for (int i=0; i<CoinObjects.Count; i++) {
            if (!CoinObjects[i].activeInHierarchy) { // find a dis-activated(not using) bullet object
@@ -210,12 +210,12 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = Instantiate(CoinObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(CoinObjectToPool, pos, Quaternion.Euler(0, 0, 0));
        CoinObjects.Add(obj);
        return obj;
    } 
    
-   public GameObject FallpaintPool(Vector3 arrowPos)
+   public GameObject FallpaintPool(Vector3 pos)
    {
        for (int i=0; i<FallPaintObjects.Count; i++) {
            if (!FallPaintObjects[i].activeInHierarchy) { // find a dis-activated(not using) bullet object
@@ -224,11 +224,11 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = Instantiate(FallObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(FallObjectToPool, pos, Quaternion.Euler(0, 0, 0));
        FallPaintObjects.Add(obj);
        return obj;
    }
-   public GameObject FallEffectpaintPool(Vector3 arrowPos)
+   public GameObject FallEffectpaintPool(Vector3 pos)
    {
        for (int i=0; i<FallPaintEffectObjects.Count; i++) {
            if (!FallPaintEffectObjects[i].activeInHierarchy) { // find a dis-activated(not using) bullet object
@@ -237,7 +237,7 @@ public class ObjectPoolManager : MonoBehaviour {
            }
        }
        // if there's no object in pool, create new one
-       GameObject obj = Instantiate(FallEffectObjectToPool, arrowPos, Quaternion.Euler(0, 0, 0));
+       GameObject obj = Instantiate(FallEffectObjectToPool, pos, Quaternion.Euler(0, 0, 0));
        FallPaintEffectObjects.Add(obj);
        return obj;
    }
