@@ -11,16 +11,16 @@ public class PetManager : MonoBehaviour
     private float time;
     public float _moveTime;
     private Animator _anim;
-    private Transform _player;
+    private Transform _petPos;
     private GameObject target;
 
     void Start()
     {
         _anim = this.gameObject.GetComponent<Animator>();
-        _player = GameManager.Instance.Player.GetComponent<Character>()._petPos;
+        _petPos = GameManager.Instance.Player.GetComponent<Character>()._petPos;
         if (GameManager.Instance.Player.GetComponent<Character>().target != null)
         {
-            target = _player.gameObject.GetComponent<Character>().target;
+            target = _petPos.gameObject.GetComponent<Character>().target;
         }
 		StartCoroutine(update());
     }
@@ -43,8 +43,8 @@ public class PetManager : MonoBehaviour
 
             RaycastHit hit;
 
-            Vector3 _moveDir = (_player.transform.position - this.transform.position).normalized;
-            float distance = Vector3.Distance(_player.transform.position, this.transform.position);
+            Vector3 _moveDir = (_petPos.transform.position - this.transform.position).normalized;
+            float distance = Vector3.Distance(_petPos.transform.position, this.transform.position);
 
             if (IsMoveCheck())
             {
