@@ -7,7 +7,7 @@ public class Global
     public static int COIN;
     public static int AdOn;
 
-    static DataService Open()
+    public static DataService Open()
     {
         DataService data = new DataService("GameData.db");
         data.CreateTableUseAbility();

@@ -24,8 +24,7 @@ public static class Game
     {
         UnityPlayer.Reset();
         Application.persistentDataPath = SaveDir;
-        Global.dataService = new DataService("GameData.db");
-        Global.dataService.CreateTableUseAbility();
+        Global.dataService = Global.Open();
         Global.COIN = 0;
         saved?.Invoke(Global.dataService);
         UnityEngine.Random.InitState(seed);
